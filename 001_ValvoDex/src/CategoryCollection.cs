@@ -1,0 +1,12 @@
+namespace ValvoDex
+{
+	/// <summary>
+	/// Untyped list of Category items.
+	/// </summary>
+	public class CategoryCollection : System.Collections.ArrayList
+	{
+		public CategoryCollection()
+		{
+		}
+	}
+}

@@ -1,0 +1,103 @@
+using System;
+using System.Web;
+using System.Configuration;
+using ValvoDex;
+using System.Net.Mail;
+using System.Security.Cryptography;
+using System.Web.Mail;
+
+namespace ValvoDex
+{
+	/// <summary>
+	/// Board-wide counters. The three totals share one caching pattern under separate cache keys.
+	/// </summary>
+	public class Stats
+	{
+		public static PeopleCollection GetPeopleOnline()
+		{
+            return OnlineUsers.MembersOnline();
+		}
+
+		/// <summary>
+		/// Passes straight through so older callers keep working.
+		/// </summary>
+		[Obsolete("Use ValvoDex.OnlineUsers.TotalUsersOnline() instead.")]
+		public static int TotalPeopleOnline()
+		{
+			return OnlineUsers.TotalUsersOnline();
+		}
+
+		[Obsolete("Use OnlineUsers.MembersOnline().Count instead.")]
+		public static int MembersOnline()
+		{
+			return OnlineUsers.MembersOnline().Count;
+		}
+
+		[Obsolete("Use ValvoDex.OnlineUsers.AnonMembersOnline() instead.")]
+		public static int AnonMembersOnline()
+		{
+			return OnlineUsers.AnonMembersOnline();
+		}
+
+		[Obsolete("Use ValvoDex.OnlineUsers.NonMembersOnline() instead.")]
+		public static int NonMembersOnline()
+		{
+			return OnlineUsers.NonMembersOnline();
+		}
+
+
+		public static int TotalPosts()
+		{
+			// Needs a live request, since HttpContext.Current is null outside one.
+			HttpContext context = HttpContext.Current;
+			// The cache is read only when ValvoDexCacheData is "true" in any letter case;
+			// otherwise every call goes to the data store. A missing setting throws here.
+			if (context.Cache["pftotalposts"] == null || ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
+			{
+				IValvoDexData db = Data.Methods();
+				int r = db.TotalPosts();
+				// Absolute expiry with no sliding window: if ValvoDexCacheSeconds is 300, the
+				// total is reloaded five minutes after it was stored, however often it is read.
+				if (ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() == "true")
+					context.Cache.Insert("pftotalposts", r, null, DateTime.Now.AddSeconds(Convert.ToDouble(ConfigurationSettings.AppSettings["ValvoDexCacheSeconds"])), TimeSpan.Zero);
+				return r;
+			}
+			else
+				return (int)context.Cache["pftotalposts"];
+		}
+
+		public static int TotalTopics()
+		{
+			HttpContext context = HttpContext.Current;
+			if (context.Cache["pftotaltopics"] == null || ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
+			{
+				IValvoDexData db = Data.Methods();
+				int r = db.TotalTopics();
+				if (ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() == "true")
+					context.Cache.Insert("pftotaltopics", r, null, DateTime.Now.AddSeconds(Convert.ToDouble(ConfigurationSettings.AppSettings["ValvoDexCacheSeconds"])), TimeSpan.Zero);
+				return r;
+			}
+			else
+				return (int)context.Cache["pftotaltopics"];
+		}
+
+		public static int TotalRegisteredUsers()
+		{
+			HttpContext context = HttpContext.Current;
+			if (context.Cache["pftotalregusers"] == null || ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
+			{
+				IValvoDexData db = Data.Methods();
+				int r = db.TotalRegisteredUsers();
+				if (ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() == "true")
+					context.Cache.Insert("pftotalregusers", r, null, DateTime.Now.AddSeconds(Convert.ToDouble(ConfigurationSettings.AppSettings["ValvoDexCacheSeconds"])), TimeSpan.Zero);
+				return r;
+			}
+			else
+				return (int)context.Cache["pftotalregusers"];
+		}
+
+		static void DoAllStats()
+		{
+		}
+	}
+}
