@@ -18,6 +18,14 @@ namespace ValvoDex
 		private bool _Archive;
 		private int _ListOrder;
 
+		public Forum()
+		{
+			_ForumID = 0;
+			_Title = "";
+			_Des = "";
+			_LastPostName = "";
+		}
+
 		public Forum(int ForumID)
 		{
 			IValvoDexData data = Data.Methods();

@@ -19,7 +19,7 @@ namespace ValvoDex.UI.Feature.Controls
 	protected System.Web.UI.WebControls.HyperLink ForumLinkTop;
 	protected System.Web.UI.WebControls.HyperLink ForumLinkBottom;
 	protected System.Web.UI.WebControls.Label TopicLabelTop;
-	protected ValvoDex.Controls.RichText PostBox;
+	protected ValvoDex.RichText PostBox;
 	protected System.Web.UI.WebControls.Label ResultLabel;
 	protected System.Web.UI.WebControls.HyperLink NewestPostLink;
 	protected System.Web.UI.WebControls.Panel ModeratorPanel;
@@ -238,7 +238,7 @@ namespace ValvoDex.UI.Feature.Controls
 			else
 			{
 				string strPath = ConfigurationSettings.AppSettings["ValvoDexUIHostPage"] + "?mode=thread&TopicID=" + _objTopic.TopicID.ToString();
-				string strLinks = ValvoDex.UI.Feature.Controls.PagerLinks.CreatePagerLinks(objPaged, strPath);
+				string strLinks = ValvoDex.UI.Feature.PagerLinks.CreatePagerLinks(objPaged, strPath);
 				TopPager.Text = strLinks;
 				BottomPager.Text = strLinks;
 			}

@@ -11,7 +11,7 @@ namespace ValvoDex.UI.Feature.Controls
 
     public class Topics : System.Web.UI.UserControl
     {
-        protected ValvoDex.UI.Feature.Controls.RichText PostBox;
+        protected ValvoDex.RichText PostBox;
         protected System.Web.UI.WebControls.Label ForumLabelTop;
         protected System.Web.UI.WebControls.HyperLink HomeLinkTop;
         protected System.Web.UI.WebControls.Label ForumLabelBottom;
