@@ -1,9 +1,9 @@
 #!/usr/bin/env bash
-# Builds ValvoDex and runs every test against PostgreSQL; exits non-zero when a test fails.
+# Starts ValvoDex (scripts/start.sh) and runs every test: the data module's against PostgreSQL, the
+# site's over HTTP. Exits non-zero when a test fails.
 set -uo pipefail
 cd "$(dirname "$0")/.."
-bash scripts/db.sh || exit 1
-dotnet build 002_ValvoDexUIFeature -nologo -v q || exit 1
+bash scripts/start.sh || exit 1
 status=0 passed=0 failed=0
 for project in tests/ValvoDex.Tests tests/ValvoDex.TextParser.Tests; do
   out=$(dotnet test "$project" -nologo 2>&1); rc=$?

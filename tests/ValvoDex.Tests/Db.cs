@@ -22,15 +22,49 @@ namespace ValvoDex.Tests
 		public static int Member(string name = null)
 		{
 			name = name ?? Unique("member");
+			return (int)Sql("INSERT INTO People (Name, Email, Password, AuthorizationKey, LastTime, MemberApprove) VALUES (@n, @e, 'pw', @k, now(), true) RETURNING PeopleID",
+				"n", name, "e", name + "@example.test", "k", Guid.NewGuid());
+		}
+
+		public static string Email(int peopleID)
+		{
+			return Data.GetPeople(peopleID).Email;
+		}
+
+		/// <summary>
+		/// A member with the Admin role, signed in on a new browser.
+		/// </summary>
+		public static Site Admin()
+		{
+			int id = Member();
+			Data.AddPeopleRole(id, Data.GetRoleID("Admin"));
+			Site site = new Site();
+			site.LogIn(Email(id));
+			return site;
+		}
+
+		public static object Sql(string sql, params object[] args)
+		{
 			using (NpgsqlConnection conn = new NpgsqlConnection(ConfigurationSettings.AppSettings["ValvoDexConnectionString"]))
 			{
 				conn.Open();
-				NpgsqlCommand cmd = new NpgsqlCommand("INSERT INTO People (Name, Email, Password, AuthorizationKey, LastTime, MemberApprove) VALUES (@n, @e, 'pw', @k, now(), true) RETURNING PeopleID", conn);
-				cmd.Parameters.AddWithValue("n", name);
-				cmd.Parameters.AddWithValue("e", name + "@example.test");
-				cmd.Parameters.AddWithValue("k", Guid.NewGuid());
-				return (int)cmd.ExecuteScalar();
+				NpgsqlCommand cmd = new NpgsqlCommand(sql, conn);
+				for (int i = 0; i < args.Length; i += 2)
+					cmd.Parameters.AddWithValue((string)args[i], args[i + 1]);
+				return cmd.ExecuteScalar();
 			}
+		}
+
+		/// <summary>
+		/// Waits up to the given seconds for the SMTP sink's log (run/smtp.log) to hold text.
+		/// </summary>
+		public static bool Mailed(string text, int seconds = 15)
+		{
+			string log = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../run/smtp.log");
+			for (int i = 0; i < seconds * 2; i++, System.Threading.Thread.Sleep(500))
+				if (System.IO.File.ReadAllText(log).Contains(text))
+					return true;
+			return false;
 		}
 
 		public static int Forum(bool archive = false)

@@ -1,0 +1,9 @@
+<%@ Control Language="C#" Inherits="ValvoDex.UI.Feature.Controls.PostButtons" %>
+<asp:HyperLink id="ProfileLink" runat="server" Text="Profile" />
+<asp:HyperLink id="PmLink" runat="server" Text="Message" />
+<asp:HyperLink id="EmailLink" runat="server" Text="E-mail" />
+<asp:HyperLink id="WebSiteLink" runat="server" Text="Web" />
+<asp:HyperLink id="AimLink" runat="server" Text="AIM" />
+<asp:HyperLink id="YahooLink" runat="server" Text="Yahoo" />
+<asp:HyperLink id="MsnLink" runat="server" Text="MSN" />
+<asp:HyperLink id="IcqLink" runat="server" Text="ICQ" />
