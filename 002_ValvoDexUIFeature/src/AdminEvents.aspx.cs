@@ -281,6 +281,7 @@ namespace ValvoDex.UI.Feature
 
                 this.ReorderCategories();
                 this.PopulateOrderCategoryListBox();
+                OrderCategoryListBox.ClearSelection();
                 OrderCategoryListBox.Items.FindByValue(intSelectedID.ToString()).Selected = true;
             }
         }
@@ -293,6 +294,7 @@ namespace ValvoDex.UI.Feature
             NewForumCategoryDropDown.DataValueField = "ForumCategoryID";
             NewForumCategoryDropDown.DataBind();
             NewForumCategoryDropDown.Items.Add(new ListItem("No category", "0"));
+            NewForumCategoryDropDown.ClearSelection();
             NewForumCategoryDropDown.Items.FindByValue("0").Selected = true;
         }
 
@@ -379,6 +381,7 @@ namespace ValvoDex.UI.Feature
                 this.ReorderForums(System.Convert.ToInt32(ForumOrderCategoryDropDown.SelectedItem.Value));
 
                 this.PopulateOrderForumListBox();
+                ForumOrderListBox.ClearSelection();
                 ForumOrderListBox.Items.FindByValue(intSelectedID.ToString()).Selected = true;
             }
         }
