@@ -11,7 +11,7 @@ mkdir -p "$run/tmp"
 bash scripts/db.sh
 dotnet build 002_ValvoDexUIFeature -nologo -v q
 
-[ -f "$run/nginx.pid" ] && nginx -c "$run/nginx.conf" -s stop >/dev/null 2>&1 || true
+pkill -f "nginx -c .*/run/nginx.conf" >/dev/null 2>&1 || true
 pkill -f fastcgi-mono-server4 >/dev/null 2>&1 || true
 pkill -f "smtpd -n -c DebuggingServer" >/dev/null 2>&1 || true
 sleep 1
