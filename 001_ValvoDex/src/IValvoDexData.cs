@@ -61,11 +61,13 @@ namespace ValvoDex
 		// Posts
 		Post GetPost(int PostID);
 		int CreateNewPost(int TopicID, DateTime PostTime, string IP, string Name, int PeopleID, string FullText, bool ShowSig, bool FirstInTopic);
+		bool UpdatePost(int PostID, string FullText, bool ShowSig);
 		PostCollection GetPosts(int TopicID);
 
 		// People
 		People GetPeople(int PeopleID);
 		int GetPeopleID(string Email);
+		int CreatePeople(People people);
 		bool UpdatePeople(People people);
 		void DeletePeople(int PeopleID);
 		ArrayList GetPeopleRoles(string Email);
@@ -85,6 +87,7 @@ namespace ValvoDex
 
 		// Private messages
 		PrivateMessage GetPrivateMessage(int PrivateMessageID);
+		int CreatePrivateMessage(int ToPeopleID, int FromPeopleID, string Subject, DateTime PostTime, string FullText);
 		bool UpdatePrivateMessage(int PrivateMessageID, bool IsRead, bool Deleted);
 		PrivateMessageCollection GetPrivateMessages(int PeopleID);
 		PrivateMessageCollection GetPrivateMessagesSent(int PeopleID);

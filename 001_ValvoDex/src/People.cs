@@ -100,6 +100,21 @@ namespace ValvoDex
 		}
 
 		/// <summary>
+		/// Stores a new member; refused (0) when the e-mail address is banned or already taken.
+		/// </summary>
+		public int Create()
+		{
+			IValvoDexData data = Data.Methods();
+			foreach (string banned in data.GetEmailBanList())
+				if (string.Compare(banned, _Email, true) == 0)
+					return 0;
+			if (data.GetPeopleID(_Email) != 0)
+				return 0;
+			_PeopleID = data.CreatePeople(this);
+			return _PeopleID;
+		}
+
+		/// <summary>
 		/// Saves every field; NewKey gives the member a new AuthorizationKey first, which voids
 		/// links mailed with the old one.
 		/// </summary>

@@ -62,6 +62,15 @@ namespace ValvoDex
 			return _PostID;
 		}
 
+		/// <summary>
+		/// Saves an edit of the post's text and signature choice.
+		/// </summary>
+		public bool Update()
+		{
+			IValvoDexData data = Data.Methods();
+			return data.UpdatePost(_PostID, _FullText, _ShowSig);
+		}
+
 		public int PostID
 		{
 			get

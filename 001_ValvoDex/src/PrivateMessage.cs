@@ -38,6 +38,13 @@ namespace ValvoDex
 			_Deleted = message.Deleted;
 		}
 
+		public int Create()
+		{
+			IValvoDexData data = Data.Methods();
+			_PrivateMessageID = data.CreatePrivateMessage(_ToPeopleID, _FromPeopleID, _Subject, _PostTime, _FullText);
+			return _PrivateMessageID;
+		}
+
 		public bool Update()
 		{
 			IValvoDexData data = Data.Methods();

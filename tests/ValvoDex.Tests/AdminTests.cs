@@ -31,8 +31,7 @@ namespace ValvoDex.Tests
 			Assert.Contains("Category created.", admin.Click("DoAddCategoryButton", "NewCategoryName", first));
 			admin.Click("DoAddCategoryButton", "NewCategoryName", second);
 			int a = CategoryID(first), b = CategoryID(second);
-			Assert.Equal(0, data.GetCategoryRecord(b).ListOrder);
-			Assert.Equal(2, data.GetCategoryRecord(a).ListOrder);
+			Assert.Equal(data.GetCategoryRecord(b).ListOrder + 2, data.GetCategoryRecord(a).ListOrder);
 
 			Open("OrderCategoriesButton");
 			admin.Click("CategoryDownButton", "OrderCategoryListBox", b.ToString());

@@ -60,11 +60,15 @@ namespace ValvoDex.Tests
 		/// </summary>
 		public static bool Mailed(string text, int seconds = 15)
 		{
-			string log = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../run/smtp.log");
 			for (int i = 0; i < seconds * 2; i++, System.Threading.Thread.Sleep(500))
-				if (System.IO.File.ReadAllText(log).Contains(text))
+				if (MailLog().Contains(text))
 					return true;
 			return false;
+		}
+
+		public static string MailLog()
+		{
+			return System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../run/smtp.log"));
 		}
 
 		public static int Forum(bool archive = false)

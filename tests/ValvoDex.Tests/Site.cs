@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -36,7 +38,7 @@ namespace ValvoDex.Tests
 		public string Click(string target, params string[] fields)
 		{
 			var form = Form();
-			form["__EVENTTARGET"] = target.Contains("$") ? target : Name(target);
+			form["__EVENTTARGET"] = Name(target);
 			form["__EVENTARGUMENT"] = "";
 			for (int i = 0; i < fields.Length; i += 2)
 				if (fields[i + 1] == null)
@@ -44,7 +46,8 @@ namespace ValvoDex.Tests
 				else
 					form[Name(fields[i])] = fields[i + 1];
 			string action = WebUtility.HtmlDecode(Regex.Match(Html, "<form [^>]*action=\"([^\"]*)\"").Groups[1].Value);
-			return Read(client.PostAsync(new Uri(Url, action), new FormUrlEncodedContent(form)).Result);
+			string body = string.Join("&", form.Select(f => WebUtility.UrlEncode(f.Key) + "=" + WebUtility.UrlEncode(f.Value)));
+			return Read(client.PostAsync(new Uri(Url, action), new StringContent(body, Encoding.UTF8, "application/x-www-form-urlencoded")).Result);
 		}
 
 		/// <summary>

@@ -537,6 +537,11 @@ namespace ValvoDex.DataModules
 				"topic", TopicID, "time", PostTime, "ip", IP, "name", Name, "people", PeopleID, "text", FullText, "sig", ShowSig, "first", FirstInTopic);
 		}
 
+		public bool UpdatePost(int PostID, string FullText, bool ShowSig)
+		{
+			return Execute("UPDATE Posts SET FullText = @text, ShowSig = @sig WHERE PostID = @id", "text", FullText, "sig", ShowSig, "id", PostID) > 0;
+		}
+
 		public PostCollection GetPosts(int TopicID)
 		{
 			PostCollection list = new PostCollection();
@@ -561,6 +566,13 @@ namespace ValvoDex.DataModules
 		public int GetPeopleID(string Email)
 		{
 			return Count("SELECT PeopleID FROM People WHERE lower(Email) = lower(@email)", "email", Email);
+		}
+
+		public int CreatePeople(People people)
+		{
+			return Count("INSERT INTO People (Name, Email, Password, Sig, Loc, DOB, AIM, ICQ, YahooMessenger, MSNMessenger, Web, List, PlainText, ShowDetail, TimeZone, DaylightSavings, QuotaPosts, QuotaDays, " +
+				"PicApprove, Photo, AuthorizationKey, LastTime, AvatarID, HideVanity, MemberApprove) VALUES (@name, @email, @password, @sig, @loc, @dob, @aim, @icq, @yahoo, @msn, @web, @list, @plain, @detail, " +
+				"@zone, @dst, @qposts, @qdays, @picapprove, @photo, @key, @last, @avatar, @hide, @approve) RETURNING PeopleID", PeopleArgs(people));
 		}
 
 		public bool UpdatePeople(People people)
@@ -661,6 +673,12 @@ namespace ValvoDex.DataModules
 		{
 			DataTable dt = Table("SELECT * FROM PrivateMessages WHERE PrivateMessageID = @id", "id", PrivateMessageID);
 			return dt.Rows.Count == 0 ? new PrivateMessage() : ToPrivateMessage(dt.Rows[0]);
+		}
+
+		public int CreatePrivateMessage(int ToPeopleID, int FromPeopleID, string Subject, DateTime PostTime, string FullText)
+		{
+			return Count("INSERT INTO PrivateMessages (ToPeopleID, FromPeopleID, Subject, PostTime, FullText) VALUES (@to, @from, @subject, @time, @text) RETURNING PrivateMessageID",
+				"to", ToPeopleID, "from", FromPeopleID, "subject", Subject, "time", PostTime, "text", FullText);
 		}
 
 		public bool UpdatePrivateMessage(int PrivateMessageID, bool IsRead, bool Deleted)

@@ -1,0 +1,23 @@
+using System;
+using System.Web.UI.WebControls;
+
+namespace ValvoDex.UI.Feature.Controls
+{
+	/// <summary>
+	/// The topics the signed-in member has subscribed to for reply e-mails.
+	/// </summary>
+	public class NotifyTopics : System.Web.UI.UserControl
+	{
+		protected System.Web.UI.WebControls.Label ResultLabel;
+		protected System.Web.UI.WebControls.Literal TopicTable;
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			((Literal)Page.FindControl("TitleBar")).Text = "Your subscriptions";
+			if (Page.User.Identity.IsAuthenticated)
+				TopicTable.Text = TopicListing.Render(Forum.GetNotifyTopics(People.GetPeopleID(Page.User.Identity.Name)));
+			else
+				ResultLabel.Text = "Log in to see your topics.";
+		}
+	}
+}
