@@ -23,6 +23,11 @@ namespace ValvoDex.Tests
 			return data.GetCategories(false).Cast<Category>().Where(c => c.Name == name).Select(c => c.ForumCategoryID).SingleOrDefault();
 		}
 
+		private int Position(int categoryID)
+		{
+			return data.GetCategories(false).Cast<Category>().ToList().FindIndex(c => c.ForumCategoryID == categoryID);
+		}
+
 		[Fact]
 		public void Categories_are_added_ordered_and_deleted()
 		{
@@ -31,11 +36,12 @@ namespace ValvoDex.Tests
 			Assert.Contains("Category created.", admin.Click("DoAddCategoryButton", "NewCategoryName", first));
 			admin.Click("DoAddCategoryButton", "NewCategoryName", second);
 			int a = CategoryID(first), b = CategoryID(second);
-			Assert.Equal(data.GetCategoryRecord(b).ListOrder + 2, data.GetCategoryRecord(a).ListOrder);
+			Assert.True(Position(b) < Position(a));
 
+			int before = Position(a);
 			Open("OrderCategoriesButton");
-			admin.Click("CategoryDownButton", "OrderCategoryListBox", b.ToString());
-			Assert.True(data.GetCategoryRecord(a).ListOrder < data.GetCategoryRecord(b).ListOrder);
+			admin.Click("CategoryUpButton", "OrderCategoryListBox", a.ToString());
+			Assert.Equal(before - 1, Position(a));
 
 			Open("DeleteCategoryButton");
 			Assert.Contains("Category deleted.", admin.Click("DoDeleteCategoryButton", "DeleteCategoryDropDown", a.ToString()));

@@ -114,6 +114,8 @@ namespace ValvoDex.Tests
 			Assert.True(data.UpdateOnlineUser(guest));
 			data.RemoveOnlineUser(guest);
 			Assert.False(data.UpdateOnlineUser(guest));
+			data.ClearAllSessions();
+			Assert.Equal(0, data.TotalUsersOnline());
 		}
 
 		[Fact]
@@ -207,6 +209,8 @@ namespace ValvoDex.Tests
 			Assert.Contains(name, data.GetPeopleRoles(data.GetPeople(member).Email.ToUpper()).Cast<string>());
 			data.DeleteRole(name);
 			Assert.Empty(data.GetForumPostRoles(forum));
+			data.DeleteRole(data.CreateNewRole(name));
+			Assert.Equal(0, data.GetRoleID(name));
 			Assert.Empty(data.GetPeopleRoles(data.GetPeople(member).Email));
 		}
 

@@ -106,6 +106,7 @@ namespace ValvoDex.Tests
 
 			string html = site.Click("SubmitReplyButton", "PostBox", "hello [i]there[/i]", "FavoriteCheckBox", null);
 			Assert.Contains("hello <i>there</i>", html);
+			Assert.Contains("mode=sendprivatemessage&amp;PeopleID=" + member, html);
 			string name = data.GetPeople(member).Name;
 			Assert.Equal(1, data.GetTopic(topic).Replies);
 			Assert.Equal(name, data.GetTopic(topic).LastPostName);
