@@ -129,7 +129,7 @@ namespace ValvoDex.Tests
 			site.LogIn(Db.Email(member));
 			int views = data.GetTopic(topic).Views;
 			string html = site.Get("/Default.aspx?mode=thread&TopicID=" + topic + "&quote=" + quoted);
-			Assert.Contains("[quote][i]starter said:[/i]\r\nfirst post[/quote]", html.Replace("&#xD;&#xA;", "\r\n").Replace("&#13;&#10;", "\r\n").Replace("\n", "\r\n").Replace("\r\r\n", "\r\n"));
+			Assert.Contains("[quote][i]starter said:[/i]\r\nfirst post[/quote]", html);
 			Assert.DoesNotContain("reply 9", html);
 			Assert.Contains("page=2", html);
 			Assert.Contains("reply 9", site.Get("/Default.aspx?mode=thread&TopicID=" + topic + "&page=2"));

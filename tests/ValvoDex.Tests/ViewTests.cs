@@ -121,7 +121,7 @@ namespace ValvoDex.Tests
 			int other = data.CreateNewPost(topic, DateTime.UtcNow, "", "o", Db.Member(), "theirs", false, false);
 			Site site = SignedIn(member);
 			Assert.Contains("[b]old[/b] text", site.Get("/Default.aspx?mode=edit&PostID=" + own));
-			Assert.Contains("new [i]text[/i]".Replace("[i]", "<i>").Replace("[/i]", "</i>"), site.Click("SaveButton", "PostBox", "new [i]text[/i]"));
+			Assert.Contains("new <i>text</i>", site.Click("SaveButton", "PostBox", "new [i]text[/i]"));
 			Assert.Equal("new <i>text</i>", data.GetPost(own).FullText);
 			Assert.Contains("You may only edit your own posts.", site.Get("/Default.aspx?mode=edit&PostID=" + other));
 			Assert.DoesNotContain("SaveButton", site.Html);
