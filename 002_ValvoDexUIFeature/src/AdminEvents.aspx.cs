@@ -766,7 +766,7 @@ namespace ValvoDex.UI.Feature
 
             Application["MailerBody"] = EmailMembersBody.Text;
             Application["MailerSubject"] = EmailMembersSubject.Text;
-            if (Application["MailerStatus"].ToString().IndexOf("Complete") > -1)
+            if (Application["MailerStatus"].ToString().IndexOf("Complete") > -1 || Application["MailerStatus"].ToString().IndexOf("STOPPED") > -1)
             {
                 Application["MailerStatus"] = "Mailing in progress...";
                 System.Threading.ThreadStart t = new System.Threading.ThreadStart(ThreadedMailer);

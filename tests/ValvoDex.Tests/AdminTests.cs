@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace ValvoDex.Tests
@@ -26,6 +27,16 @@ namespace ValvoDex.Tests
 		private int Position(int categoryID)
 		{
 			return data.GetCategories(false).Cast<Category>().ToList().FindIndex(c => c.ForumCategoryID == categoryID);
+		}
+
+		/// <summary>
+		/// Refreshes the mailer's status for up to ten seconds until it matches pattern.
+		/// </summary>
+		private void MailerStatus(string pattern)
+		{
+			for (int i = 0; i < 40 && !Regex.IsMatch(admin.Html, pattern); i++, System.Threading.Thread.Sleep(250))
+				Open("MailerStatusButton");
+			Assert.Matches(pattern, admin.Html);
 		}
 
 		[Fact]
@@ -157,8 +168,18 @@ namespace ValvoDex.Tests
 		}
 
 		[Fact]
-		public void A_mass_mailing_to_a_role_goes_out_with_the_opt_out_link()
+		public void A_mass_mailing_can_be_stopped_and_the_next_one_to_a_role_goes_out_with_the_opt_out_link()
 		{
+			string everyone = Db.Unique("news");
+			for (int i = 0; i < 50; i++)
+				Db.Member();
+			Open("EmailMembersButton");
+			admin.Click("DoMailingButton", "MailTo", "AllEmailRadio", "EmailMembersSubject", everyone, "EmailMembersBody", "hello everyone");
+			MailerStatus("[1-9][0-9]* of [0-9]+ delivered");
+			admin.Click("MailerStopButton");
+			MailerStatus("Mailing STOPPED");
+			Assert.True(Regex.Matches(Db.MailLog(), "Subject: " + everyone).Count < Convert.ToInt32(Db.Sql("SELECT count(*) FROM People")));
+
 			string role = Db.Unique("role"), subject = Db.Unique("news");
 			int member = Db.Member();
 			data.AddPeopleRole(member, data.CreateNewRole(role));

@@ -21,9 +21,11 @@ namespace ValvoDex.Tests
 		public string Html = "";
 		public Uri Url = new Uri(Root + "/Default.aspx");
 
-		public Site()
+		public Site(string userAgent = null)
 		{
 			client = new HttpClient(new HttpClientHandler {CookieContainer = cookies}) {Timeout = TimeSpan.FromSeconds(120)};
+			if (userAgent != null)
+				client.DefaultRequestHeaders.TryAddWithoutValidation("User-Agent", userAgent);
 		}
 
 		public string Get(string path)

@@ -72,6 +72,25 @@ namespace ValvoDex.Tests
 		}
 
 		[Fact]
+		public void Old_internet_explorer_on_windows_gets_the_rich_editor_unless_the_member_wants_plain_text()
+		{
+			int forum = Db.Forum(), member = Db.Member();
+			Site site = new Site("Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.0)");
+			site.LogIn(Db.Email(member));
+			string html = site.Get("/Default.aspx?mode=topics&ForumID=" + forum);
+			Assert.Contains("<INPUT type=\"hidden\" name=\"" + site.Name("PostBox") + "\"", html);
+			Assert.Contains("<iframe name=\"" + site.Name("PostBox") + "_editbox\"", html);
+			Assert.DoesNotContain("<TEXTAREA", html);
+
+			site.Click("SubmitNewTopicButton", "NewTopicTitle", Db.Unique("rich"), "PostBox", "<b onclick=\"x()\">Rich</b> [quote]said[/quote]<script>bad()</script>");
+			Topic topic = data.GetTopics(forum, TimeSpan.FromHours(1)).Cast<Topic>().Single();
+			Assert.Equal("<b>Rich</b> <blockquote class=\"quote\">said</blockquote>", ((Post)data.GetPosts(topic.TopicID)[0]).FullText);
+
+			Db.Sql("UPDATE People SET PlainText = true WHERE PeopleID = @id", "id", member);
+			Assert.Contains("<TEXTAREA", site.Get("/Default.aspx?mode=topics&ForumID=" + forum));
+		}
+
+		[Fact]
 		public void Topic_gates_keep_members_from_posting_where_they_may_not()
 		{
 			int member = Db.Member();
