@@ -25,7 +25,8 @@ namespace ValvoDex
 
 			// Reads from the data layer when there is no cached copy or caching is off; a missing
 			// ValvoDexCacheData setting throws here.
-			if (context.Cache["pfavatar" + AvatarID.ToString()] == null || System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
+			object cached = context.Cache["pfavatar" + AvatarID.ToString()];
+			if (cached == null || System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
 			{
 				IValvoDexData data = Data.Methods();
 				Avatar avatar = data.GetAvatar(AvatarID);
@@ -37,7 +38,7 @@ namespace ValvoDex
 			{
 				// Copies fields out of the cached object, so later edits to this instance never
 				// touch the shared cached one.
-				Avatar cachedavatar = (Avatar)HttpContext.Current.Cache["pfavatar" + AvatarID.ToString()];
+				Avatar cachedavatar = (Avatar)cached;
 				_AvatarID = cachedavatar.AvatarID;
 				_Approved = cachedavatar.Approved;
 				_ImageFileName = cachedavatar.ImageFileName;

@@ -43,10 +43,11 @@ namespace ValvoDex
 		public bool Update()
 		{
 			IValvoDexData data = Data.Methods();
+			bool updated = data.UpdateEmoticon(_EmoticonID, _TextVersion, _ImageFileName);
 			HttpContext context = HttpContext.Current;
 			if (context.Cache["pfemoticons"] != null)
 				context.Cache.Remove("pfemoticons");
-			return data.UpdateEmoticon(_EmoticonID, _TextVersion, _ImageFileName);
+			return updated;
 		}
 
 		public void Delete()
@@ -100,7 +101,8 @@ namespace ValvoDex
 
 			// Loads the full list when there is no cached copy or caching is off; otherwise
 			// returns the cached collection itself, shared by all callers.
-			if (context.Cache["pfemoticons"] == null || System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
+			object cached = context.Cache["pfemoticons"];
+			if (cached == null || System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
 			{
 				IValvoDexData data = Data.Methods();
 				EmoticonCollection collection = data.GetEmoticons();
@@ -111,7 +113,7 @@ namespace ValvoDex
 				return collection;
 			}
 			else
-				return (EmoticonCollection)context.Cache["pfemoticons"];
+				return (EmoticonCollection)cached;
 		}
 	}
 }

@@ -78,7 +78,8 @@ namespace ValvoDex
 			Cache cache = HttpContext.Current.Cache;
 			// The role list is cached per forum under "pfcanpost" plus the ID; role changes show
 			// up only after the entry expires.
-			if (cache["pfcanpost" + _ForumID.ToString()] == null || System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
+			object cached = cache["pfcanpost" + _ForumID.ToString()];
+			if (cached == null || System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
 			{
 				IValvoDexData data = Data.Methods();
 				postings = data.GetForumPostRoles(_ForumID);
@@ -86,7 +87,7 @@ namespace ValvoDex
 					cache.Insert("pfcanpost" + _ForumID.ToString(), postings, null, System.DateTime.Now.AddSeconds(Convert.ToDouble(System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheSeconds"])), new TimeSpan(0));
 			}
 			else
-				postings = (ArrayList)cache["pfcanpost" + _ForumID.ToString()];
+				postings = (ArrayList)cached;
 
 			if (postings.Count == 0) // no roles = all may post
 				return true;
@@ -106,7 +107,8 @@ namespace ValvoDex
 		{
 			ArrayList privateforums = new ArrayList();
 			Cache cache = HttpContext.Current.Cache;
-			if (cache["pfcanread" + _ForumID.ToString()] == null || System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
+			object cached = cache["pfcanread" + _ForumID.ToString()];
+			if (cached == null || System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
 			{
 				IValvoDexData data = Data.Methods();
 				privateforums = data.GetForumPrivateRoles(_ForumID);
@@ -114,7 +116,7 @@ namespace ValvoDex
 					cache.Insert("pfcanread" + _ForumID.ToString(), privateforums, null, System.DateTime.Now.AddSeconds(Convert.ToDouble(System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheSeconds"])), new TimeSpan(0));
 			}
 			else
-				privateforums = (ArrayList)cache["pfcanread" + _ForumID.ToString()];
+				privateforums = (ArrayList)cached;
 
 			if (privateforums.Count == 0) // no roles = all may read
 				return true;
@@ -134,7 +136,8 @@ namespace ValvoDex
 		{
 			ArrayList privateforums = new ArrayList();
 			Cache cache = HttpContext.Current.Cache;
-			if (cache["pfcanread" + ForumID.ToString()] == null || System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
+			object cached = cache["pfcanread" + ForumID.ToString()];
+			if (cached == null || System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
 			{
 				IValvoDexData data = Data.Methods();
 				privateforums = data.GetForumPrivateRoles(ForumID);
@@ -142,7 +145,7 @@ namespace ValvoDex
 					cache.Insert("pfcanread" + ForumID.ToString(), privateforums, null, System.DateTime.Now.AddSeconds(Convert.ToDouble(System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheSeconds"])), new TimeSpan(0));
 			}
 			else
-				privateforums = (ArrayList)cache["pfcanread" + ForumID.ToString()];
+				privateforums = (ArrayList)cached;
 
 			if (privateforums.Count == 0) // no roles = all may read
 				return true;

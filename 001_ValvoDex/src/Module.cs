@@ -14,7 +14,7 @@ namespace ValvoDex
 	/// </summary>
 	public class Module : IHttpModule
 	{
-		private static Timer userSessionUpdateTimer;
+		private Timer userSessionUpdateTimer;
 
 		public void Init(HttpApplication context)
 		{
@@ -44,7 +44,8 @@ namespace ValvoDex
 			{
 				// The principal with its roles is cached per user name for ValvoDexCacheSeconds,
 				// so role changes take effect only after it expires.
-				if (context.Cache["pfuid" + context.User.Identity.Name] == null)
+				object cached = context.Cache["pfuid" + context.User.Identity.Name];
+				if (cached == null)
 				{
 					GenericIdentity userIdentity = new GenericIdentity(context.User.Identity.Name);
 					IValvoDexData data = Data.Methods();
@@ -57,7 +58,7 @@ namespace ValvoDex
 					context.User = principal;
 				}
 				else
-					context.User = (GenericPrincipal)context.Cache["pfuid" + context.User.Identity.Name];
+					context.User = (GenericPrincipal)cached;
 			}
 		}
 

@@ -87,8 +87,8 @@ namespace ValvoDex
 
 		private void Mailer()
 		{
-			// Any failure stops the remaining sends, and only the stack trace is kept in
-			// application state.
+			// A failed send is skipped, the rest still go out; only the stack trace of the last
+			// failure is kept in application state.
 			HttpContext context = (HttpContext)appHandle.Target;
 
 			try
@@ -98,15 +98,20 @@ namespace ValvoDex
 
 				foreach (string email in emails)
 					if (email != _EmailExclude)
-					{
-						MailMessage mail = new MailMessage();
-						mail.To = email;
-						mail.From = ConfigurationSettings.AppSettings["ValvoDexMailerAddress"];
-						mail.Subject = _Subject;
-						mail.Body = _Message + "\r\n\r\n" + ConfigurationSettings.AppSettings["ValvoDexEmailSignature"];
-						SmtpMail.SmtpServer = ConfigurationSettings.AppSettings["ValvoDexSmtpServer"];
-						SmtpMail.Send(mail);
-					}
+						try
+						{
+							MailMessage mail = new MailMessage();
+							mail.To = email;
+							mail.From = ConfigurationSettings.AppSettings["ValvoDexMailerAddress"];
+							mail.Subject = _Subject;
+							mail.Body = _Message + "\r\n\r\n" + ConfigurationSettings.AppSettings["ValvoDexEmailSignature"];
+							SmtpMail.SmtpServer = ConfigurationSettings.AppSettings["ValvoDexSmtpServer"];
+							SmtpMail.Send(mail);
+						}
+						catch (Exception ex)
+						{
+							context.Application["mailer error"] = ex.StackTrace;
+						}
 			}
 			catch (Exception ex)
 			{

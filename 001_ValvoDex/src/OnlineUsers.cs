@@ -66,7 +66,8 @@ namespace ValvoDex
 			HttpContext context = HttpContext.Current;
 
 			// Counts are cached for a fixed 60 seconds, not ValvoDexCacheSeconds.
-			if (context.Cache["pftotalpeopleon"] == null)
+			object cached = context.Cache["pftotalpeopleon"];
+			if (cached == null)
 			{
 				IValvoDexData data = Data.Methods();
 				int users = data.TotalUsersOnline();
@@ -75,14 +76,15 @@ namespace ValvoDex
 				return users;
 			}
 			else
-				return (int)context.Cache["pftotalpeopleon"];
+				return (int)cached;
 		}
 
 		public static PeopleCollection MembersOnline()
 		{
 			HttpContext context = HttpContext.Current;
 
-			if (context.Cache["pfmemberson"] == null)
+			object cached = context.Cache["pfmemberson"];
+			if (cached == null)
 			{
 				IValvoDexData data = Data.Methods();
 				PeopleCollection memberson = data.MembersOnline();
@@ -91,14 +93,15 @@ namespace ValvoDex
 				return memberson;
 			}
 			else
-				return (PeopleCollection)context.Cache["pfmemberson"];
+				return (PeopleCollection)cached;
 		}
 
 		public static int AnonMembersOnline()
 		{
 			HttpContext context = HttpContext.Current;
 
-			if (context.Cache["pfanonon"] == null)
+			object cached = context.Cache["pfanonon"];
+			if (cached == null)
 			{
 				IValvoDexData data = Data.Methods();
 				int anonon = data.AnonMembersOnline();
@@ -107,14 +110,15 @@ namespace ValvoDex
 				return anonon;
 			}
 			else
-				return (int)context.Cache["pfanonon"];
+				return (int)cached;
 		}
 
 		public static int NonMembersOnline()
 		{
 			HttpContext context = HttpContext.Current;
 
-			if (context.Cache["pfnonmemberson"] == null)
+			object cached = context.Cache["pfnonmemberson"];
+			if (cached == null)
 			{
 				IValvoDexData data = Data.Methods();
 				int nonmemberson = data.NonMembersOnline();
@@ -123,7 +127,7 @@ namespace ValvoDex
 				return nonmemberson;
 			}
 			else
-				return (int)context.Cache["pfnonmemberson"];
+				return (int)cached;
 		}
 	}
 }

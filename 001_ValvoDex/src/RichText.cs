@@ -406,7 +406,7 @@ namespace ValvoDex
 			// Need this line if we want it to fire when text changes
 			Page.RegisterRequiresPostBack(this);
 			
-			if (RichBrowser)
+			if (RichBrowser && ForcePlainText == false)
 			{
 				
 				//Register functions

@@ -52,7 +52,8 @@ namespace ValvoDex
 			HttpContext context = HttpContext.Current;
 			// The cache is read only when ValvoDexCacheData is "true" in any letter case;
 			// otherwise every call goes to the data store. A missing setting throws here.
-			if (context.Cache["pftotalposts"] == null || ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
+			object cached = context.Cache["pftotalposts"];
+			if (cached == null || ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
 			{
 				IValvoDexData db = Data.Methods();
 				int r = db.TotalPosts();
@@ -63,13 +64,14 @@ namespace ValvoDex
 				return r;
 			}
 			else
-				return (int)context.Cache["pftotalposts"];
+				return (int)cached;
 		}
 
 		public static int TotalTopics()
 		{
 			HttpContext context = HttpContext.Current;
-			if (context.Cache["pftotaltopics"] == null || ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
+			object cached = context.Cache["pftotaltopics"];
+			if (cached == null || ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
 			{
 				IValvoDexData db = Data.Methods();
 				int r = db.TotalTopics();
@@ -78,13 +80,14 @@ namespace ValvoDex
 				return r;
 			}
 			else
-				return (int)context.Cache["pftotaltopics"];
+				return (int)cached;
 		}
 
 		public static int TotalRegisteredUsers()
 		{
 			HttpContext context = HttpContext.Current;
-			if (context.Cache["pftotalregusers"] == null || ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
+			object cached = context.Cache["pftotalregusers"];
+			if (cached == null || ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
 			{
 				IValvoDexData db = Data.Methods();
 				int r = db.TotalRegisteredUsers();
@@ -93,7 +96,7 @@ namespace ValvoDex
 				return r;
 			}
 			else
-				return (int)context.Cache["pftotalregusers"];
+				return (int)cached;
 		}
 
 		static void DoAllStats()

@@ -621,6 +621,8 @@ namespace ValvoDex.UI.Feature
 
         public void DoLoadMemberEdit(object sender, System.EventArgs e)
         {
+            if (MemberSearchList.SelectedItem == null)
+                return;
 
             EditMemberSearch.Visible = false;
             EditMemberDetail.Visible = true;
@@ -757,17 +759,17 @@ namespace ValvoDex.UI.Feature
         
         public void DoMailing(object sender, System.EventArgs e)
         {
-            if (this.AllEmailRadio.Checked)
-                Application["MailerPeopleArray"] = People.GetAllPeople();
-            else if (this.RoleEmailRadio.Checked)
-                Application["MailerPeopleArray"] = People.SearchPeopleByRole(this.EmailRoleDropDown.SelectedItem.Text);
-            else
-                Application["MailerPeopleArray"] = People.SearchPeopleByOptIn();
-
-            Application["MailerBody"] = EmailMembersBody.Text;
-            Application["MailerSubject"] = EmailMembersSubject.Text;
             if (Application["MailerStatus"].ToString().IndexOf("Complete") > -1 || Application["MailerStatus"].ToString().IndexOf("STOPPED") > -1)
             {
+                if (this.AllEmailRadio.Checked)
+                    Application["MailerPeopleArray"] = People.GetAllPeople();
+                else if (this.RoleEmailRadio.Checked)
+                    Application["MailerPeopleArray"] = People.SearchPeopleByRole(this.EmailRoleDropDown.SelectedItem.Text);
+                else
+                    Application["MailerPeopleArray"] = People.SearchPeopleByOptIn();
+
+                Application["MailerBody"] = EmailMembersBody.Text;
+                Application["MailerSubject"] = EmailMembersSubject.Text;
                 Application["MailerStatus"] = "Mailing in progress...";
                 System.Threading.ThreadStart t = new System.Threading.ThreadStart(ThreadedMailer);
                 System.Threading.Thread t1 = new System.Threading.Thread(t);

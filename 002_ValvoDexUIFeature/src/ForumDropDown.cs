@@ -14,15 +14,13 @@ namespace ValvoDex.UI.Feature
 		{
 			Cache c=HttpContext.Current.Cache;
 
-			ForumCollection ForumList;
-			if(c["forumdropdowncollection"]==null) 
+			ForumCollection ForumList=(ForumCollection)c["forumdropdowncollection"];
+			if(ForumList==null) 
 			{
 				ForumList=Category.GetAllForums();
 				// Sliding expiry: the entry is dropped only after five minutes without a read.
 				c.Insert("forumdropdowncollection",ForumList,null,DateTime.MaxValue,new TimeSpan(0,5,0));
 			} 
-			else 
-				ForumList=(ForumCollection)c["forumdropdowncollection"];
 
 			foreach(Forum f in ForumList) 
 			{

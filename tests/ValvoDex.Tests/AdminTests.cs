@@ -176,6 +176,13 @@ namespace ValvoDex.Tests
 			Open("EmailMembersButton");
 			admin.Click("DoMailingButton", "MailTo", "AllEmailRadio", "EmailMembersSubject", everyone, "EmailMembersBody", "hello everyone");
 			MailerStatus("[1-9][0-9]* of [0-9]+ delivered");
+			string second = Db.Unique("news");
+			Open("EmailMembersButton");
+			Assert.Contains("There is already a mailing in progress.", admin.Click("DoMailingButton", "MailTo", "AllEmailRadio", "EmailMembersSubject", second, "EmailMembersBody", "second"));
+			int sent = Regex.Matches(Db.MailLog(), "Subject: " + everyone).Count;
+			for (int i = 0; i < 100 && Regex.Matches(Db.MailLog(), "Subject: (" + everyone + "|" + second + ")").Count < sent + 2; i++)
+				System.Threading.Thread.Sleep(100);
+			Assert.DoesNotContain(second, Db.MailLog());
 			admin.Click("MailerStopButton");
 			MailerStatus("Mailing STOPPED");
 			Assert.True(Regex.Matches(Db.MailLog(), "Subject: " + everyone).Count < Convert.ToInt32(Db.Sql("SELECT count(*) FROM People")));

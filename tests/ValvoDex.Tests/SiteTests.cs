@@ -106,6 +106,8 @@ namespace ValvoDex.Tests
 
 			data.CreateNewPost(NewTopic(open, DateTime.UtcNow), DateTime.UtcNow, "", "m", member, "x", false, false);
 			Db.Sql("UPDATE People SET QuotaPosts = 1, QuotaDays = 1 WHERE PeopleID = @id", "id", member);
+			site.Click("SubmitNewTopicButton", "NewTopicTitle", "over quota", "PostBox", "text");
+			Assert.Single(data.GetTopics(open, TimeSpan.FromHours(1)));
 			Assert.Contains("You have exceeded your post quota of 1 posts in 1 days.", site.Get("/Default.aspx?mode=topics&ForumID=" + open));
 			Db.Sql("UPDATE People SET QuotaPosts = 0, MemberApprove = false WHERE PeopleID = @id", "id", member);
 			Assert.Contains("Your account has not yet been activated.", site.Get("/Default.aspx?mode=topics&ForumID=" + open));
@@ -214,14 +216,16 @@ namespace ValvoDex.Tests
 			Assert.Contains("body text", site.Get("/Default.aspx?mode=privatemessages&message=" + message));
 			Assert.True(data.GetPrivateMessage(message).IsRead);
 			Assert.Contains("privatemessageid=" + message, site.Html);
+			Site other = new Site();
+			other.LogIn(Db.Email(Db.Member()));
+			Assert.Contains("Message not found.", other.Get("/Default.aspx?mode=privatemessages&message=" + message));
+			other.Click("DeleteButton");
+			Assert.False(data.GetPrivateMessage(message).Deleted);
 
 			site.Click("DeleteButton");
 			Assert.True(data.GetPrivateMessage(message).Deleted);
 			Assert.DoesNotContain(subject, site.Html);
 			Assert.Contains(subject, site.Get("/Default.aspx?mode=privatemessages&box=deleted"));
-			Site other = new Site();
-			other.LogIn(Db.Email(Db.Member()));
-			Assert.Contains("Message not found.", other.Get("/Default.aspx?mode=privatemessages&message=" + message));
 		}
 
 		[Fact]

@@ -194,8 +194,11 @@ namespace ValvoDex.UI.Feature.Controls
 
 		public void DeleteMessage(object sender, EventArgs e)
 		{
-			this._objMessage.Deleted = true;
-			this._objMessage.Update();
+			if(_objPeople.PeopleID == this._objMessage.ToPeopleID)
+			{
+				this._objMessage.Deleted = true;
+				this._objMessage.Update();
+			}
 			Response.Redirect(ConfigurationSettings.AppSettings["ValvoDexUIHostPage"] + "?mode=privatemessages&box=inbox");
 		}
 		

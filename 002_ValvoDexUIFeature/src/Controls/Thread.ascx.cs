@@ -223,8 +223,8 @@ namespace ValvoDex.UI.Feature.Controls
 				int intCurrentPage = Convert.ToInt32(Request.QueryString["page"]) - 1;
 				if(intCurrentPage < 0)
 					intCurrentPage = 0;
-				if(intCurrentPage > objTable.Rows.Count)
-					intCurrentPage = objTable.Rows.Count;
+				if(intCurrentPage > objPaged.PageCount - 1)
+					intCurrentPage = objPaged.PageCount - 1;
 				objPaged.CurrentPageIndex = intCurrentPage;
 			}
 			else
@@ -317,6 +317,8 @@ namespace ValvoDex.UI.Feature.Controls
 
 		public void OpenClose(object sender, System.EventArgs e)
 		{
+			if(!Page.User.IsInRole("Admin") && !Page.User.IsInRole("Moderator"))
+				return;
 			if(_objTopic.Closed)
 				_objTopic.Closed = false;
 			else
@@ -327,6 +329,8 @@ namespace ValvoDex.UI.Feature.Controls
 
 		public void Pin(object sender, System.EventArgs e)
 		{
+			if(!Page.User.IsInRole("Admin") && !Page.User.IsInRole("Moderator"))
+				return;
 			if(_objTopic.Pinned)
 				_objTopic.Pinned = false;
 			else
@@ -337,12 +341,16 @@ namespace ValvoDex.UI.Feature.Controls
 
 		public void Delete(object sender, System.EventArgs e)
 		{
+			if(!Page.User.IsInRole("Admin") && !Page.User.IsInRole("Moderator"))
+				return;
 			_objTopic.Delete();
 			Response.Redirect(ConfigurationSettings.AppSettings["ValvoDexUIHostPage"] + "?mode=topics&ForumID=" + _objForum.ForumID);
 		}
 
 		public void UpdateTopic(object sender, System.EventArgs e)
 		{
+			if(!Page.User.IsInRole("Admin") && !Page.User.IsInRole("Moderator"))
+				return;
 			_objTopic.Title = ModeratorTitle.Text;
 			int intSource = _objTopic.ForumID;
 			_objTopic.ForumID = Convert.ToInt32(ModeratorForum.SelectedItem.Value);
@@ -424,7 +432,7 @@ namespace ValvoDex.UI.Feature.Controls
 				objNotify.Delete();
 			string strUrl = ConfigurationSettings.AppSettings["ValvoDexUIHostPage"] + "?mode=thread&TopicID=" + _objTopic.TopicID.ToString();
 			if(Request.QueryString["page"] != null)
-				strUrl = strUrl + "&DateSort=" + Request.QueryString["page"];
+				strUrl = strUrl + "&page=" + Request.QueryString["page"];
 			Response.Redirect(strUrl);
 		}
 
@@ -437,7 +445,7 @@ namespace ValvoDex.UI.Feature.Controls
 				objFavorite.Delete();
 			string strUrl = ConfigurationSettings.AppSettings["ValvoDexUIHostPage"] + "?mode=thread&TopicID=" + _objTopic.TopicID.ToString();
 			if(Request.QueryString["page"] != null)
-				strUrl = strUrl + "&DateSort=" + Request.QueryString["page"];
+				strUrl = strUrl + "&page=" + Request.QueryString["page"];
 			Response.Redirect(strUrl);
 		}
 

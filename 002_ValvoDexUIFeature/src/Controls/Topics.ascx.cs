@@ -241,6 +241,9 @@ namespace ValvoDex.UI.Feature.Controls
         {
             if (!Page.User.Identity.IsAuthenticated)
                 ResultLabel.Text = "Your login has expired.";
+            else if (!ReplyPanel.Visible || _objPeople.IsOverPostQuota() || _objPeople.IsOverPoints() || !_objPeople.MemberApprove || _objForum.Archive || !_objForum.OnOffStatus ||
+                (!Page.User.IsInRole("Admin") && (!_objForum.PeopleCanRead() || !_objForum.PeopleCanPost())))
+                ResultLabel.Text = "You are not authorized to post in this forum.";
             else
                 if ((PostBox.Text == "") || (NewTopicTitle.Text.Trim() == ""))
                     ResultLabel.Text = "Your title and post must not be blank.";
