@@ -88,6 +88,7 @@ namespace ValvoDex.Tests
 
 			Db.Sql("UPDATE People SET PlainText = true WHERE PeopleID = @id", "id", member);
 			Assert.Contains("<TEXTAREA", site.Get("/Default.aspx?mode=topics&ForumID=" + forum));
+			Assert.DoesNotContain("CRT_", site.Html);
 		}
 
 		[Fact]
