@@ -1,10 +1,6 @@
 using System;
 using System.Web;
 using System.Configuration;
-using ValvoDex;
-using System.Net.Mail;
-using System.Security.Cryptography;
-using System.Web.Mail;
 
 namespace ValvoDex
 {

@@ -631,7 +631,7 @@ namespace ValvoDex.UI.Feature
             EditName.Text = p.Name;
             EditEmail.Text = p.Email;
             EditPassword.Text = p.Password;
-            EditSig.Text = p.Sig; ;
+            EditSig.Text = p.Sig;
             EditLoc.Text = p.Loc;
             EditDOB.Text = p.DOB;
             EditAIM.Text = p.AIM;

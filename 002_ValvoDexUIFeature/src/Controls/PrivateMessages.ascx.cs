@@ -155,7 +155,7 @@ namespace ValvoDex.UI.Feature.Controls
 						dr["Status"] = "&nbsp;";
 					dr["Subject"] = HttpUtility.HtmlEncode(objMessage.Subject);
 					dr["PostTime"] = ta.GetAdjustedTime(objMessage.PostTime);
-					People objPeople = new People(objMessage.ToPeopleID);;
+					People objPeople = new People(objMessage.ToPeopleID);
 					dr["ToName"] = HttpUtility.HtmlEncode(objPeople.Name);
 					dr["ToPeopleID"] = objPeople.PeopleID;
 					objPeople = new People(objMessage.FromPeopleID);
