@@ -31,9 +31,9 @@ namespace ValvoDex
 			userSessionUpdateTimer.Dispose();
 		}
 
-		private void SessionUpdater(object sender)
+		private void SessionUpdater(object state)
 		{
-			HttpContext httpContext = (HttpContext) sender;
+			HttpContext httpContext = (HttpContext) state;
 			OnlineUsers.ClearExpiredSessions(httpContext);
 		}
 

@@ -42,13 +42,13 @@ namespace ValvoDex.UI.Feature.Controls
 			
 			if(Page.User.Identity.IsAuthenticated)
 				_objPeople = new People(Page.User.Identity.Name);
-			int TimeSpan = Convert.ToInt32(ConfigurationSettings.AppSettings["ValvoDexUIDefaultTimeSpan"]);
+			int Days = Convert.ToInt32(ConfigurationSettings.AppSettings["ValvoDexUIDefaultTimeSpan"]);
 			if(Request.QueryString["timespan"] == null)
-				TimeSpanDropDown.Items.FindByValue(TimeSpan.ToString()).Selected = true;
+				TimeSpanDropDown.Items.FindByValue(Days.ToString()).Selected = true;
 			else
 			{
 				this.TimeSpanDropDown.Items.FindByValue(Request.QueryString["timespan"]).Selected = true;
-				TimeSpan = Convert.ToInt32(Request.QueryString["timespan"]);
+				Days = Convert.ToInt32(Request.QueryString["timespan"]);
 			}
 			DataTable dt = new DataTable();
 			dt.Columns.Add("Status");
@@ -64,7 +64,7 @@ namespace ValvoDex.UI.Feature.Controls
 				sl.Add(objF.ForumID, objF);
 
 
-			foreach(Topic objTopic in Forum.GetRecentTopics(new System.TimeSpan(TimeSpan, 0, 0, 0)))
+			foreach(Topic objTopic in Forum.GetRecentTopics(new TimeSpan(Days, 0, 0, 0)))
 			{
 				DataRow dr = dt.NewRow();
 				dr["objTopic"] = objTopic;
@@ -128,9 +128,9 @@ namespace ValvoDex.UI.Feature.Controls
 				if(Request.QueryString["timespan"] != null)
 					RootUrl += "&timespan=" + Request.QueryString["timespan"];
 				
-				string PagerLinks = ValvoDex.UI.Feature.PagerLinks.CreatePagerLinks(PDS, RootUrl);
-				TopPager.Text = PagerLinks;
-				BottomPager.Text = PagerLinks;
+				string Links = PagerLinks.CreatePagerLinks(PDS, RootUrl);
+				TopPager.Text = Links;
+				BottomPager.Text = Links;
 			}
 
 			TopicRepeater.DataSource = PDS;

@@ -39,7 +39,7 @@ namespace ValvoDex.UI.Feature.Controls
 
         private void Page_Load(object sender, EventArgs e)
         {
-            string field = "CategoryList.ascx";
+            string controlFile = "CategoryList.ascx";
             
             if(Page.User.Identity.IsAuthenticated)
             {
@@ -59,42 +59,42 @@ namespace ValvoDex.UI.Feature.Controls
 
             switch (mode)
             {
-                case "topics": field = "Topics.ascx";
+                case "topics": controlFile = "Topics.ascx";
                     break;
-                case "thread": field = "Thread.ascx";
+                case "thread": controlFile = "Thread.ascx";
                     break;
-                case "edit": field = "Edit.ascx";
+                case "edit": controlFile = "Edit.ascx";
                     break;
-                case "recent": field = "Recent.ascx";
+                case "recent": controlFile = "Recent.ascx";
                     break;
-                case "notify": field = "Notify.ascx";
+                case "notify": controlFile = "Notify.ascx";
                     break;
-                case "favorites": field = "Favorites.ascx";
+                case "favorites": controlFile = "Favorites.ascx";
                     break;
-                case "info": field = "Info.ascx";
+                case "info": controlFile = "Info.ascx";
                     break;
-                case "memberposts": field = "MemberPosts.ascx";
+                case "memberposts": controlFile = "MemberPosts.ascx";
                     break;
-                case "search": field = "Search.ascx";
+                case "search": controlFile = "Search.ascx";
                     break;
-                case "email": field = "Email.ascx";
+                case "email": controlFile = "Email.ascx";
                     break;
-                case "activate": field = "Activate.ascx";
+                case "activate": controlFile = "Activate.ascx";
                     break;
-                case "login": field = "Login.ascx";
+                case "login": controlFile = "Login.ascx";
                     break;
-                case "privatemessages": field = "PrivateMessages.ascx";
+                case "privatemessages": controlFile = "PrivateMessages.ascx";
                     break;
-                case "sendprivatemessage": field = "SendPrivateMessage.ascx";
+                case "sendprivatemessage": controlFile = "SendPrivateMessage.ascx";
                     break;
                 case "member": 
                     LoggedInPanel.Visible = false;
                     NotLoggedInPanel.Visible = false;
-                    field = "Member.ascx";
+                    controlFile = "Member.ascx";
                     break;
             }
 
-            CorePlaceHolder.Controls.Add(LoadControl(field));
+            CorePlaceHolder.Controls.Add(LoadControl(controlFile));
 
         }
 
