@@ -454,7 +454,7 @@ namespace ValvoDex.UI.Feature
 
             CategoryCollection cc = Category.GetCategories(false);
 
-            System.Data.DataRow dr = dt.NewRow();
+            System.Data.DataRow dr;
             foreach (Category c in cc)
             {
                 dr = dt.NewRow();
@@ -508,22 +508,22 @@ namespace ValvoDex.UI.Feature
         {
             if (RefreshForumsAndRoles)
             {
-                ((DropDownList)ForumRolePanel.FindControl("ForumRoleSelectDropDown")).DataSource = ValvoDex.Category.GetAllForums();
-                ((DropDownList)ForumRolePanel.FindControl("ForumRoleSelectDropDown")).DataTextField = "Title";
-                ((DropDownList)ForumRolePanel.FindControl("ForumRoleSelectDropDown")).DataValueField = "ForumID";
-                ((DropDownList)ForumRolePanel.FindControl("ForumRoleSelectDropDown")).DataBind();
+                ForumRoleSelectDropDown.DataSource = ValvoDex.Category.GetAllForums();
+                ForumRoleSelectDropDown.DataTextField = "Title";
+                ForumRoleSelectDropDown.DataValueField = "ForumID";
+                ForumRoleSelectDropDown.DataBind();
 
-                ((ListBox)ForumRolePanel.FindControl("AllForumRoles")).DataSource = Roles.GetAllRoles();
-                ((ListBox)ForumRolePanel.FindControl("AllForumRoles")).DataTextField = "Role";
-                ((ListBox)ForumRolePanel.FindControl("AllForumRoles")).DataValueField = "RoleID";
-                ((ListBox)ForumRolePanel.FindControl("AllForumRoles")).DataBind();
+                AllForumRoles.DataSource = Roles.GetAllRoles();
+                AllForumRoles.DataTextField = "Role";
+                AllForumRoles.DataValueField = "RoleID";
+                AllForumRoles.DataBind();
             }
 
-            ((ListBox)ForumRolePanel.FindControl("PrivateForumRoles")).DataSource = Roles.ForumPrivateRoles(Convert.ToInt32(((DropDownList)ForumRolePanel.FindControl("ForumRoleSelectDropDown")).SelectedItem.Value));
-            ((ListBox)ForumRolePanel.FindControl("PrivateForumRoles")).DataBind();
+            PrivateForumRoles.DataSource = Roles.ForumPrivateRoles(Convert.ToInt32(ForumRoleSelectDropDown.SelectedItem.Value));
+            PrivateForumRoles.DataBind();
 
-            ((ListBox)ForumRolePanel.FindControl("PostForumRoles")).DataSource = Roles.ForumPostRoles(Convert.ToInt32(((DropDownList)ForumRolePanel.FindControl("ForumRoleSelectDropDown")).SelectedItem.Value));
-            ((ListBox)ForumRolePanel.FindControl("PostForumRoles")).DataBind();
+            PostForumRoles.DataSource = Roles.ForumPostRoles(Convert.ToInt32(ForumRoleSelectDropDown.SelectedItem.Value));
+            PostForumRoles.DataBind();
         }
 
         public void RefreshForumRolePanel(object sender, System.EventArgs e)
@@ -533,17 +533,17 @@ namespace ValvoDex.UI.Feature
 
         public void AddForumRole(object sender, System.EventArgs e)
         {
-            if (((ListBox)ForumRolePanel.FindControl("AllForumRoles")).SelectedIndex != -1)
+            if (AllForumRoles.SelectedIndex != -1)
             {
                 if (((LinkButton)sender).CommandArgument == "Private")
                     Roles.AddForumPrivateRole(
-                        Convert.ToInt32(((DropDownList)ForumRolePanel.FindControl("ForumRoleSelectDropDown")).SelectedItem.Value),
-                        Convert.ToInt32(((ListBox)ForumRolePanel.FindControl("AllForumRoles")).SelectedItem.Value));
+                        Convert.ToInt32(ForumRoleSelectDropDown.SelectedItem.Value),
+                        Convert.ToInt32(AllForumRoles.SelectedItem.Value));
 
                 if (((LinkButton)sender).CommandArgument == "Post")
                     Roles.AddForumPostRole(
-                        Convert.ToInt32(((DropDownList)ForumRolePanel.FindControl("ForumRoleSelectDropDown")).SelectedItem.Value),
-                        Convert.ToInt32(((ListBox)ForumRolePanel.FindControl("AllForumRoles")).SelectedItem.Value));
+                        Convert.ToInt32(ForumRoleSelectDropDown.SelectedItem.Value),
+                        Convert.ToInt32(AllForumRoles.SelectedItem.Value));
 
                 this.PopulateForumRolePanel(false);
             }
@@ -551,15 +551,15 @@ namespace ValvoDex.UI.Feature
 
         public void DeleteForumRole(object sender, System.EventArgs e)
         {
-            if (((LinkButton)sender).CommandArgument == "Private" && ((ListBox)ForumRolePanel.FindControl("PrivateForumRoles")).SelectedIndex != -1)
+            if (((LinkButton)sender).CommandArgument == "Private" && PrivateForumRoles.SelectedIndex != -1)
                 Roles.DeleteForumPrivateRole(
-                    Convert.ToInt32(((DropDownList)ForumRolePanel.FindControl("ForumRoleSelectDropDown")).SelectedItem.Value),
-                    Roles.GetRoleID(((ListBox)ForumRolePanel.FindControl("PrivateForumRoles")).SelectedItem.Text));
+                    Convert.ToInt32(ForumRoleSelectDropDown.SelectedItem.Value),
+                    Roles.GetRoleID(PrivateForumRoles.SelectedItem.Text));
 
-            if (((LinkButton)sender).CommandArgument == "Post" && ((ListBox)ForumRolePanel.FindControl("PostForumRoles")).SelectedIndex != -1)
+            if (((LinkButton)sender).CommandArgument == "Post" && PostForumRoles.SelectedIndex != -1)
                 Roles.DeleteForumPostRole(
-                    Convert.ToInt32(((DropDownList)ForumRolePanel.FindControl("ForumRoleSelectDropDown")).SelectedItem.Value),
-                    Roles.GetRoleID(((ListBox)ForumRolePanel.FindControl("PostForumRoles")).SelectedItem.Text));
+                    Convert.ToInt32(ForumRoleSelectDropDown.SelectedItem.Value),
+                    Roles.GetRoleID(PostForumRoles.SelectedItem.Text));
 
             this.PopulateForumRolePanel(false);
         }

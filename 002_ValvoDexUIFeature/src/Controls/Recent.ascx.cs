@@ -86,7 +86,7 @@ namespace ValvoDex.UI.Feature.Controls
 				{
 					dr["Pager"] = "Page: ";
 					int i = 1;
-					int NumOfPages = Convert.ToInt32(Math.Floor((Double)((objTopic.Replies + 1) / NumPostsPerPage)));
+					int NumOfPages = (objTopic.Replies + 1) / NumPostsPerPage;
 					if((objTopic.Replies + 1) % NumPostsPerPage > 0)
 						NumOfPages++;
 					while(i <= NumOfPages)

@@ -64,7 +64,7 @@ namespace ValvoDex.UI.Feature.Controls
                 ReplyPanel.Visible = false;
             }
 
-            // add the jump-to forum conroll
+            // add the jump-to forum control
             ForumDropDown ctlJumpTo = new ForumDropDown(_objForum.ForumID);
             ctlJumpTo.CssClass = "textbox";
             ctlJumpTo.Width = Unit.Pixel(180);
@@ -117,11 +117,11 @@ namespace ValvoDex.UI.Feature.Controls
                 {
                     dr["Pager"] = "Page: ";
                     int i = 1;
-                    int intDivideBy = Convert.ToInt32(Math.Floor((double) ((objTopic.Replies + 1) / intPostsPerPage)));
+                    int intTopicPageCount = (objTopic.Replies + 1) / intPostsPerPage;
                     // we need to make sure to add a page for any remainder
                     if ((objTopic.Replies + 1) % intPostsPerPage > 0)
-                        intDivideBy++;
-                    for (; i <= intDivideBy; i++)
+                        intTopicPageCount++;
+                    for (; i <= intTopicPageCount; i++)
                         dr["Pager"] = dr["Pager"] + "<a href=\"" + ConfigurationSettings.AppSettings["ValvoDexUIHostPage"] + "?mode=thread&TopicID=" + objTopic.TopicID +
                             "&page=" + i + "\">" + i + "</a> ";
                 }
