@@ -33,10 +33,10 @@ namespace ValvoDex
 						RemoveThis = "http://"+ RemoveThis;
 					}
 		
-					Regex RegFunk = new Regex("src=\""+Regex.Escape(RemoveThis), RegexOptions.IgnoreCase);
-					string FiltFiles = RegFunk.Replace((String)ViewState["Text"],"src=\"");
-					RegFunk = new Regex("href=\""+Regex.Escape(RemoveThis), RegexOptions.IgnoreCase);
-					return RegFunk.Replace(FiltFiles, "href=\"");	
+					Regex HostRegex = new Regex("src=\""+Regex.Escape(RemoveThis), RegexOptions.IgnoreCase);
+					string Filtered = HostRegex.Replace((String)ViewState["Text"],"src=\"");
+					HostRegex = new Regex("href=\""+Regex.Escape(RemoveThis), RegexOptions.IgnoreCase);
+					return HostRegex.Replace(Filtered, "href=\"");	
 				}
 				else
 				{return (String)ViewState["Text"];}
