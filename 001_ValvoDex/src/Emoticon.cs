@@ -109,7 +109,7 @@ namespace ValvoDex
 				// Absolute expiry of ValvoDexCacheSeconds from now; a zero TimeSpan means no
 				// sliding expiry.
 				if (System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() == "true")
-					context.Cache.Insert("pfemoticons",collection,null,System.DateTime.Now.AddSeconds(Convert.ToDouble(System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheSeconds"])),new TimeSpan(0));
+					context.Cache.Insert("pfemoticons",collection,null,System.DateTime.Now.AddSeconds(Convert.ToDouble(System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheSeconds"])),TimeSpan.Zero);
 				return collection;
 			}
 			else

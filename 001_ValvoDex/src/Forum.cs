@@ -84,7 +84,7 @@ namespace ValvoDex
 				IValvoDexData data = Data.Methods();
 				postings = data.GetForumPostRoles(_ForumID);
 				if (System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() == "true")
-					cache.Insert("pfcanpost" + _ForumID.ToString(), postings, null, System.DateTime.Now.AddSeconds(Convert.ToDouble(System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheSeconds"])), new TimeSpan(0));
+					cache.Insert("pfcanpost" + _ForumID.ToString(), postings, null, System.DateTime.Now.AddSeconds(Convert.ToDouble(System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheSeconds"])), TimeSpan.Zero);
 			}
 			else
 				postings = (ArrayList)cached;
@@ -113,7 +113,7 @@ namespace ValvoDex
 				IValvoDexData data = Data.Methods();
 				privateforums = data.GetForumPrivateRoles(_ForumID);
 				if (System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() == "true")
-					cache.Insert("pfcanread" + _ForumID.ToString(), privateforums, null, System.DateTime.Now.AddSeconds(Convert.ToDouble(System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheSeconds"])), new TimeSpan(0));
+					cache.Insert("pfcanread" + _ForumID.ToString(), privateforums, null, System.DateTime.Now.AddSeconds(Convert.ToDouble(System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheSeconds"])), TimeSpan.Zero);
 			}
 			else
 				privateforums = (ArrayList)cached;
@@ -142,7 +142,7 @@ namespace ValvoDex
 				IValvoDexData data = Data.Methods();
 				privateforums = data.GetForumPrivateRoles(ForumID);
 				if (System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() == "true")
-					cache.Insert("pfcanread" + ForumID.ToString(), privateforums, null, System.DateTime.Now.AddSeconds(Convert.ToDouble(System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheSeconds"])), new TimeSpan(0));
+					cache.Insert("pfcanread" + ForumID.ToString(), privateforums, null, System.DateTime.Now.AddSeconds(Convert.ToDouble(System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheSeconds"])), TimeSpan.Zero);
 			}
 			else
 				privateforums = (ArrayList)cached;

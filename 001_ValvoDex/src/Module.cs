@@ -54,7 +54,7 @@ namespace ValvoDex
 					for (int i = 0; i < userRoles.Count; i++)
 						roles[i] = userRoles[i].ToString();
 					GenericPrincipal principal = new GenericPrincipal(userIdentity, roles);
-					context.Cache.Insert("pfuid" + context.User.Identity.Name, principal, null, DateTime.Now.AddSeconds(Convert.ToDouble(ConfigurationSettings.AppSettings["ValvoDexCacheSeconds"])), new TimeSpan(0));
+					context.Cache.Insert("pfuid" + context.User.Identity.Name, principal, null, DateTime.Now.AddSeconds(Convert.ToDouble(ConfigurationSettings.AppSettings["ValvoDexCacheSeconds"])), TimeSpan.Zero);
 					context.User = principal;
 				}
 				else

@@ -72,7 +72,7 @@ namespace ValvoDex
 				IValvoDexData data = Data.Methods();
 				int users = data.TotalUsersOnline();
 				if (System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() == "true")
-					context.Cache.Insert("pftotalpeopleon", users, null, System.DateTime.Now.AddSeconds(60), new TimeSpan(0));
+					context.Cache.Insert("pftotalpeopleon", users, null, System.DateTime.Now.AddSeconds(60), TimeSpan.Zero);
 				return users;
 			}
 			else
@@ -89,7 +89,7 @@ namespace ValvoDex
 				IValvoDexData data = Data.Methods();
 				PeopleCollection memberson = data.MembersOnline();
 				if (System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() == "true")
-					context.Cache.Insert("pfmemberson", memberson, null, System.DateTime.Now.AddSeconds(60), new TimeSpan(0));
+					context.Cache.Insert("pfmemberson", memberson, null, System.DateTime.Now.AddSeconds(60), TimeSpan.Zero);
 				return memberson;
 			}
 			else
@@ -106,7 +106,7 @@ namespace ValvoDex
 				IValvoDexData data = Data.Methods();
 				int anonon = data.AnonMembersOnline();
 				if (System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() == "true")
-					context.Cache.Insert("pfanonon", anonon, null, System.DateTime.Now.AddSeconds(60), new TimeSpan(0));
+					context.Cache.Insert("pfanonon", anonon, null, System.DateTime.Now.AddSeconds(60), TimeSpan.Zero);
 				return anonon;
 			}
 			else
@@ -123,7 +123,7 @@ namespace ValvoDex
 				IValvoDexData data = Data.Methods();
 				int nonmemberson = data.NonMembersOnline();
 				// This count is cached whatever ValvoDexCacheData says.
-				context.Cache.Insert("pfnonmemberson", nonmemberson, null, System.DateTime.Now.AddSeconds(60), new TimeSpan(0));
+				context.Cache.Insert("pfnonmemberson", nonmemberson, null, System.DateTime.Now.AddSeconds(60), TimeSpan.Zero);
 				return nonmemberson;
 			}
 			else

@@ -81,7 +81,7 @@ namespace ValvoDex.UI.Feature.Controls
             TimeAdjust objAdjust = new TimeAdjust();
 
             // this determines when the forum was last read (if at all)
-            DateTime ForumReadTime = new DateTime(0);
+            DateTime ForumReadTime = DateTime.MinValue;
             if (Page.User.Identity.IsAuthenticated)
                 ForumReadTime = Forum.GetForumReadTime(_objPeople.PeopleID, _objForum.ForumID);
 
