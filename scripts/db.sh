@@ -8,4 +8,4 @@ su postgres -c "psql -tAc \"SELECT 1 FROM pg_roles WHERE rolname='valvodex'\"" |
   || su postgres -c "psql -c \"CREATE ROLE valvodex LOGIN PASSWORD 'valvodex'\""
 su postgres -c "psql -tAc \"SELECT 1 FROM pg_database WHERE datname='valvodex'\"" | grep -q 1 \
   || su postgres -c "psql -c 'CREATE DATABASE valvodex OWNER valvodex'"
-PGOPTIONS="-c client_min_messages=warning" PGPASSWORD=valvodex psql -q -h 127.0.0.1 -U valvodex -d valvodex -v ON_ERROR_STOP=1 -f "$here/001_ValvoDex/schema.sql" >/dev/null
+PGOPTIONS="-c client_min_messages=warning" PGPASSWORD=valvodex psql -q -h 127.0.0.1 -U valvodex -d valvodex -v ON_ERROR_STOP=1 -f "$here/ValvoDex/schema.sql" >/dev/null

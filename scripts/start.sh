@@ -5,11 +5,11 @@
 set -euo pipefail
 cd "$(dirname "$0")/.."
 root=$(pwd)
-site=$root/002_ValvoDexUIFeature/src
+site=$root/ValvoDex.UI.Feature/src
 run=$root/run
 mkdir -p "$run/tmp"
 bash scripts/db.sh
-dotnet build 002_ValvoDexUIFeature -nologo -v q
+dotnet build ValvoDex.UI.Feature -nologo -v q
 
 pkill -f "nginx -c .*/run/nginx.conf" >/dev/null 2>&1 || true
 pkill -f fastcgi-mono-server4 >/dev/null 2>&1 || true
