@@ -67,8 +67,7 @@ namespace ValvoDex
 			// The cache entry is removed before the write, so later loads reread the data layer.
 			RemoveCache();
 			IValvoDexData data = Data.Methods();
-			bool ret = data.UpdateAvatar(_AvatarID, _Approved, _ImageFileName);
-			return ret;
+			return data.UpdateAvatar(_AvatarID, _Approved, _ImageFileName);
 		}
 
 		public void Delete()

@@ -74,7 +74,7 @@ namespace ValvoDex
 		/// </summary>
 		public bool PeopleCanPost()
 		{
-			ArrayList postings = new ArrayList();
+			ArrayList postings;
 			Cache cache = HttpContext.Current.Cache;
 			// The role list is cached per forum under "pfcanpost" plus the ID; role changes show
 			// up only after the entry expires.
@@ -105,7 +105,7 @@ namespace ValvoDex
 		/// </summary>
 		public bool PeopleCanRead()
 		{
-			ArrayList privateforums = new ArrayList();
+			ArrayList privateforums;
 			Cache cache = HttpContext.Current.Cache;
 			object cached = cache["pfcanread" + _ForumID.ToString()];
 			if (cached == null || System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")
@@ -134,7 +134,7 @@ namespace ValvoDex
 		/// </summary>
 		public static bool PeopleCanRead(int ForumID)
 		{
-			ArrayList privateforums = new ArrayList();
+			ArrayList privateforums;
 			Cache cache = HttpContext.Current.Cache;
 			object cached = cache["pfcanread" + ForumID.ToString()];
 			if (cached == null || System.Configuration.ConfigurationSettings.AppSettings["ValvoDexCacheData"].ToLower() != "true")

@@ -125,7 +125,7 @@ namespace ValvoDex.UI.Feature.Controls
         {
 			if(MailBoxPanel.Visible == true)
 			{
-				PrivateMessageCollection pmc = new PrivateMessageCollection();
+				PrivateMessageCollection pmc;
 				if(BoxDropDown.SelectedItem.Text == "Sent messages")
 					pmc = PrivateMessage.GetPrivateMessagesSent(_objPeople.PeopleID);
 				else if(BoxDropDown.SelectedItem.Text == "Deleted messages")
